@@ -1,0 +1,13 @@
+using App.Models.Config;
+
+namespace App.Interfaces
+{
+    public interface IConfigurationService
+    {
+        UpdaterConfig Get();
+
+        void Save(UpdaterConfig config);
+
+        UpdaterConfig Load();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Net.NetworkInformation;
+
+namespace App.Interfaces
+{
+    public interface INetworkInterfaceService
+    {
+        NetworkInterface[] GetAllNetworkInterfaces();
+    }
+}

@@ -1,0 +1,7 @@
+namespace App.Interfaces
+{
+    public interface IWindowsServicePathService
+    {
+        string WindowsServicesPath { get; }
+    }
+}
