@@ -21,7 +21,7 @@ namespace App.Services
             using (var archive = ZipFile.OpenRead(zipFilePath))
             {
                 archive.Entries
-                    .Select(i => new { newFilePath = Path.Combine(toPath, i.Name) })
+                    .Select(i => new { newFilePath = Path.Combine(toPath, i.FullName) })
                     .Select(i => new
                     {
                         isExist = File.Exists(i.newFilePath),
