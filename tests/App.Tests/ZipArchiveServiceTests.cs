@@ -1,0 +1,32 @@
+using App.Interfaces;
+using Autofac;
+using System.IO;
+using System.IO.Compression;
+using Xunit;
+
+namespace App.Tests
+{
+    public class ZipArchiveServiceTests
+    {
+        [Fact]
+        public void UnzipReplacesExistingFileInASubfolder()
+        {
+            var folderPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var sourcePath = Path.Combine(folderPath, "source");
+            var targetPath = Path.Combine(folderPath, "target");
+            Directory.CreateDirectory(Path.Combine(sourcePath, "lib"));
+            Directory.CreateDirectory(Path.Combine(targetPath, "lib"));
+            File.WriteAllText(Path.Combine(sourcePath, "lib", "plugin.dll"), "new");
+            File.WriteAllText(Path.Combine(targetPath, "lib", "plugin.dll"), "old");
+            ZipFile.CreateFromDirectory(sourcePath, Path.Combine(folderPath, "plugin.zip"));
+
+            using (var app = new TestApp())
+            {
+                app.Container.Resolve<IZipArchiveService>().Unzip(Path.Combine(folderPath, "plugin.zip"), targetPath);
+            }
+
+            Assert.Equal("new", File.ReadAllText(Path.Combine(targetPath, "lib", "plugin.dll")));
+            Directory.Delete(folderPath, true);
+        }
+    }
+}
