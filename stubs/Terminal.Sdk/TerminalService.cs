@@ -16,6 +16,7 @@ namespace Terminal.Sdk
         private const string AttributesFileName = "attributes.json";
         private const string ConfigFileName = "config.json";
 
+        private readonly object _sync = new object(); // the watcher raises its events on several threads
         private readonly string _attributesFilePath;
         private readonly FileSystemWatcher _watcher;
 
@@ -30,19 +31,22 @@ namespace Terminal.Sdk
         {
             FileSystemEventHandler onWritten = (sender, e) =>
             {
-                T config;
-                try
+                lock (_sync)
                 {
-                    config = JsonConvert.DeserializeObject<T>(File.ReadAllText(e.FullPath));
-                }
-                catch (Exception)
-                {
-                    return; // still being written: the next event hands it on
-                }
+                    T config;
+                    try
+                    {
+                        config = JsonConvert.DeserializeObject<T>(File.ReadAllText(e.FullPath));
+                    }
+                    catch (Exception)
+                    {
+                        return; // still being written: the next event hands it on
+                    }
 
-                if (config != null)
-                {
-                    handler(config);
+                    if (config != null)
+                    {
+                        handler(config);
+                    }
                 }
             };
             _watcher.Created += onWritten;
@@ -51,16 +55,20 @@ namespace Terminal.Sdk
 
         public Task UpdateAttributesAsync(IEnumerable<UpdateAttributeBody> attributes)
         {
-            var stored = File.Exists(_attributesFilePath)
-                ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(_attributesFilePath))
-                : new Dictionary<string, string>();
-
-            foreach (var attribute in attributes)
+            lock (_sync)
             {
-                stored[attribute.Key] = attribute.Value;
+                var stored = File.Exists(_attributesFilePath)
+                    ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(_attributesFilePath))
+                    : new Dictionary<string, string>();
+
+                foreach (var attribute in attributes)
+                {
+                    stored[attribute.Key] = attribute.Value;
+                }
+
+                File.WriteAllText(_attributesFilePath, JsonConvert.SerializeObject(stored, Formatting.Indented));
             }
 
-            File.WriteAllText(_attributesFilePath, JsonConvert.SerializeObject(stored, Formatting.Indented));
             return Task.CompletedTask;
         }
 
