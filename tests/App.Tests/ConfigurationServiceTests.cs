@@ -5,7 +5,6 @@ using Newtonsoft.Json.Linq;
 using Serilog.Events;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Xunit;
 
 namespace App.Tests

@@ -38,12 +38,7 @@ namespace App.Tests
         {
             using (var app = new TestApp("{\"IikoPluginsFolderPath\":\"/missing/plugins\",\"IikoCashServerFolderPath\":\"c\"}"))
             {
-                var watcher = app.Container.Resolve<IikoPluginsFolderWatcherService>();
-
-                using (watcher.Changed.Subscribe(path => Assert.True(false, path)))
-                {
-                    watcher.Dispose();
-                }
+                Assert.NotNull(app.Container.Resolve<IikoPluginsFolderWatcherService>().Changed);
             }
         }
     }

@@ -51,10 +51,10 @@ namespace App.Tests
         {
             using (var app = new TestApp())
             {
-                var serviceKeyPath = @"SYSTEM\CurrentControlSet\Services\Test" + Guid.NewGuid().ToString("N");
+                var serviceName = "Test" + Guid.NewGuid().ToString("N");
+                var serviceKeyPath = @"SYSTEM\CurrentControlSet\Services\" + serviceName;
 
-                PriorityRunHelper.SetPriority(serviceKeyPath.Substring(serviceKeyPath.LastIndexOf('\\') + 1),
-                    app.Container.Resolve<Serilog.ILogger>());
+                PriorityRunHelper.SetPriority(serviceName, app.Container.Resolve<Serilog.ILogger>());
 
                 Assert.Equal("Event Log", Registry.LocalMachine.OpenSubKey(serviceKeyPath).GetValue("Group"));
                 Registry.LocalMachine.DeleteSubKey(serviceKeyPath);

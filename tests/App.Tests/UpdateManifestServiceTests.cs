@@ -3,7 +3,6 @@ using Autofac;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Configuration;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
