@@ -27,7 +27,9 @@ namespace App
                 .SingleInstance();
 
             builder.Register(context => Log.Logger).As<ILogger>().SingleInstance();
-            builder.Register(context => new CachingService(new MemoryCacheProvider(new MemoryCache(new MemoryCacheOptions())))).As<IAppCache>().SingleInstance();
+            builder.Register(context => new CachingService(new MemoryCacheProvider(new MemoryCache(new MemoryCacheOptions()))))
+                .As<IAppCache>()
+                .SingleInstance();
             builder.Register(context => new ComponentClient(ConfigurationManager.AppSettings["UpdateSystemUrl"]))
                 .As<IComponentClient>()
                 .SingleInstance();
