@@ -30,6 +30,18 @@ namespace App.Tests
         }
 
         [Fact]
+        public void CommandWithLargeOutputFinishes()
+        {
+            using (var app = new TestApp())
+            {
+                app.Container.Resolve<ICmdService>().Run("seq 1 100000 && echo ran > cmd_ran.txt");
+            }
+
+            Assert.Equal("ran", File.ReadAllText("cmd_ran.txt").Trim());
+            File.Delete("cmd_ran.txt");
+        }
+
+        [Fact]
         public void ServiceIsInstalledAndUninstalledThroughInstallUtil()
         {
             var servicePath = Path.Combine(Path.GetTempPath(), "Acme Sync.exe");

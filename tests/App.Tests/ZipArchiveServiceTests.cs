@@ -28,5 +28,28 @@ namespace App.Tests
             Assert.Equal("new", File.ReadAllText(Path.Combine(targetPath, "lib", "plugin.dll")));
             Directory.Delete(folderPath, true);
         }
+
+        [Fact]
+        public void UnzipRefusesAnEntryOutsideTheFolderAndKeepsTheFileThere()
+        {
+            var folderPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var targetPath = Path.Combine(folderPath, "target");
+            Directory.CreateDirectory(targetPath);
+            File.WriteAllText(Path.Combine(folderPath, "settings.txt"), "old");
+            using (var archive = ZipFile.Open(Path.Combine(folderPath, "plugin.zip"), ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(archive.CreateEntry("../settings.txt").Open()))
+            {
+                writer.Write("new");
+            }
+
+            using (var app = new TestApp())
+            {
+                Assert.Throws<IOException>(() =>
+                    app.Container.Resolve<IZipArchiveService>().Unzip(Path.Combine(folderPath, "plugin.zip"), targetPath));
+            }
+
+            Assert.Equal("old", File.ReadAllText(Path.Combine(folderPath, "settings.txt")));
+            Directory.Delete(folderPath, true);
+        }
     }
 }

@@ -42,10 +42,12 @@ namespace App.Services
             try
             {
                 process.StartInfo.StandardOutputEncoding = Encoding.GetEncoding(866); // кодировка вывода в консоль
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
                 process.StandardInput.WriteLine(command);
                 process.StandardInput.WriteLine(ExitCommand);
-                process.WaitForExit(120000);
-                _logger.Information("Cmd command run: {Command} => {ExitCode}.", command, process.ExitCode);
+                var exited = process.WaitForExit(120000);
+                _logger.Information("Cmd command run: {Command} => {ExitCode}.", command, exited ? (object)process.ExitCode : "still running");
                 process.Close();
             }
             finally
@@ -89,8 +91,8 @@ namespace App.Services
                     WindowStyle = ProcessWindowStyle.Hidden
                 }))
             {
-                process.WaitForExit(120000);
-                _logger.Information("InstallUtil run: {Arguments} => {ExitCode}.", arguments, process.ExitCode);
+                var exited = process.WaitForExit(120000);
+                _logger.Information("InstallUtil run: {Arguments} => {ExitCode}.", arguments, exited ? (object)process.ExitCode : "still running");
             }
         }
     }

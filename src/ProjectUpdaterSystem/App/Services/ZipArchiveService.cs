@@ -1,4 +1,5 @@
 using Serilog;
+using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -18,8 +19,14 @@ namespace App.Services
 
         public void Unzip(string zipFilePath, string toPath)
         {
+            var fullToPath = Path.GetFullPath(toPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             using (var archive = ZipFile.OpenRead(zipFilePath))
             {
+                if (archive.Entries.Any(i => !Path.GetFullPath(Path.Combine(toPath, i.FullName)).StartsWith(fullToPath, StringComparison.OrdinalIgnoreCase)))
+                {
+                    throw new IOException($"Zip file {zipFilePath} has an entry outside the path {toPath}.");
+                }
+
                 archive.Entries
                     .Select(i => new { newFilePath = Path.Combine(toPath, i.FullName) })
                     .Select(i => new
