@@ -3,7 +3,7 @@ using Autofac;
 namespace App
 {
     /// <summary>
-    /// Glolbal container.
+    /// Global container.
     /// </summary>
     public static class AppContext
     {

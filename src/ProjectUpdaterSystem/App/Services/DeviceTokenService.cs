@@ -24,7 +24,7 @@ namespace App.Services
 
         private string GetDeviceHashByRegistry()
         {
-            string serialNumber = this.GetRegestryKey();
+            string serialNumber = this.GetRegistryKey();
 
             byte[] serialNumberBytes = Encoding.UTF8.GetBytes(serialNumber);
 
@@ -68,7 +68,7 @@ namespace App.Services
             throw new Exception("Unable to generate device ID");
         }
 
-        internal string GetRegestryKey()
+        internal string GetRegistryKey()
         {
             try
             {
