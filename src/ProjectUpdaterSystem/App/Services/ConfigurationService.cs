@@ -125,14 +125,13 @@ namespace App.Services
 
         internal UpdaterConfig GetDefault()
         {
-            var defaultConfig = new UpdaterConfig
+            return new UpdaterConfig
             {
                 IikoPluginsFolderPath = _frontPathService.SearchPluginsFolder(),
                 IikoCashServerFolderPath = this._frontPathService.SearchCashServerFolders().FirstOrDefault(),
                 HotUpdate = true,
                 WorkersConfig = WorkersConfig.Default
             };
-            return defaultConfig;
         }
 
         private void OnRemoteConfigUpdated(UpdaterConfig config)

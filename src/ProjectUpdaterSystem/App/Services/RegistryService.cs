@@ -34,7 +34,7 @@ namespace App.Services
 
         public void Write(string key, string value)
         {
-            Write(key, (object)value, RegistryValueKind.String);
+            Write(key, value, RegistryValueKind.String);
         }
 
         public void Write(string key, object value, RegistryValueKind kind)
